@@ -11,7 +11,7 @@ namespace しすてむ解析くん
 
         public string getXMLData_string(Form2 fm, bustagForm bfm)
         {
-            string xml = "";
+            string xml = "<data>";
             // Progress text is shown on bfm before each group is built.
             bfm.setMessage("基本情報送信データを作成中...");
             xml = xml + addElement(fm.GOS.getOSName(), "OSname");
