@@ -141,7 +141,7 @@ namespace しすてむ解析くん
 
                 ptr += SMARTBYTE;
             }
-            return SmartCount-1;
+            return SmartCount;
         }
         #endregion
 
