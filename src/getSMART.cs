@@ -48,7 +48,8 @@ namespace しすてむ解析くん
                     byte[] rawData = (byte[])rec["VendorSpecific"];
                     if (rawData == null)
                     {
-                        SMARTdata = null;
+                        // A drive without data adds no entries, as CountSMARTDataAll left it out.
+                        continue;
                     }
                     else
                     {
@@ -127,7 +128,7 @@ namespace しすてむ解析くん
             int ptr = 0;
             int pre = 0;
             ptr = getSatartSMARTpoint(rawData);
-            while (ptr <= rawData.Length)
+            while (ptr < rawData.Length)
             {
 
                 // An entry counts only when its id is higher than the last counted one, so
@@ -154,7 +155,7 @@ namespace しすてむ解析くん
         private int getSatartSMARTpoint(byte[] rawData)
         {
             int ptr = 0;
-            for (ptr = 0; ptr <= rawData.Length; ptr++)
+            for (ptr = 0; ptr < rawData.Length; ptr++)
             {
                 if (rawData[ptr].ToString() == STARTPOINTDATA)
                 {

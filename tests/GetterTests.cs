@@ -159,6 +159,7 @@ namespace しすてむ解析くん.Tests {
             byte[] read = { 1, 15, 0, 100, 99, 7, 0, 0, 0, 0, 0, 0 };
             Wmi("[MSStorageDriver_FailurePredictData]", "InstanceName=Disk0",
                 Table(read, new byte[] { 194, 34, 0, 64, 52, 36, 0, 18, 0, 45, 0, 0 }, new byte[] { 230, 0, 0, 90, 90, 0, 0, 0, 0, 0, 0, 0 }),
+                "[MSStorageDriver_FailurePredictData]", "InstanceName=NoData",
                 "[MSStorageDriver_FailurePredictData]", "InstanceName=Disk1", Table(read));
             SMARTData[] smart = new getSMART().getData_SMARTData();
             Assert.Equal(new[] { "1", "194", "230", "1" }, smart.Select(s => s.Id));
