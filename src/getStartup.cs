@@ -156,9 +156,9 @@ namespace しすてむ解析くん
             Array.Copy(arrDistination, arrStr, arrDistination.Length);
             if (arrSouce != null)
             {
-                // A source whose first entry has an empty name is skipped as a whole, and its
-                // block keeps default values.
-                if (arrSouce[0].Name != "")
+                // A source whose first entry has no name at all is skipped as a whole; the
+                // default value's empty name is copied like any other.
+                if (arrSouce[0].Name != null)
                 {
                     Array.Copy(arrSouce, 0, arrStr, intStartPtr, intCopyNum);
                 }

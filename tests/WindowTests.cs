@@ -41,6 +41,7 @@ namespace しすてむ解析くん.Tests {
         [Fact]
         public void StartupWindowShowsEveryRunKeySortedByName() {
             Wmi();
+            Reg(Registry.LocalMachine, Run, "", @"C:\default.exe");
             Reg(Registry.LocalMachine, Run, "b-machine", @"C:\b.exe");
             Reg(Registry.CurrentUser, @"Software\Microsoft\Windows\CurrentVersion\Run", "a-user", @"C:\a.exe");
             Reg(Registry.LocalMachine, Run + "Once", "d-once", @"C:\d.exe");
@@ -50,8 +51,8 @@ namespace しすてむ解析くん.Tests {
                 sf.Show();
                 DataGridView grid = sf.Controls.OfType<DataGridView>().Single();
                 Assert.Equal(new[] { "プログラム名", "実行ファイル場所" }, Headers(grid));
-                Assert.Equal(new object[] { "a-user", "b-machine", "c-onceex", "d-once" }, Column(grid, 0));
-                Assert.Equal(new object[] { @"C:\a.exe", @"C:\b.exe", @"C:\c.exe", @"C:\d.exe" }, Column(grid, 1));
+                Assert.Equal(new object[] { "", "a-user", "b-machine", "c-onceex", "d-once" }, Column(grid, 0));
+                Assert.Equal(new object[] { @"C:\default.exe", @"C:\a.exe", @"C:\b.exe", @"C:\c.exe", @"C:\d.exe" }, Column(grid, 1));
             }
         }
 
