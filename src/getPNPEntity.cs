@@ -77,12 +77,12 @@ namespace しすてむ解析くん {
         }
 
         /// <summary>
-        /// Iterates every device, not only working ones, and throws if a device has no ClassGuid.
+        /// Iterates every device, not only working ones; a device with no ClassGuid gives "Unknown".
         /// </summary>
         public StringBuilder getPNP_STB() {
             StringBuilder strRet = new StringBuilder();
             foreach (ManagementObject m in queryCollection) {
-                strRet.AppendLine(m[strPara].ToString());
+                strRet.AppendLine(m[strPara] == null ? "Unknown" : m[strPara].ToString());
             }
             return strRet;
         }
@@ -90,7 +90,7 @@ namespace しすてむ解析くん {
         public List<string> getPNP_LiS() {
             List<string> retList = new List<string>();
             foreach (ManagementObject m in queryCollection) {
-                retList.Add(m[strPara].ToString());
+                retList.Add(m[strPara] == null ? "Unknown" : m[strPara].ToString());
             }
             return retList;
         }

@@ -173,14 +173,14 @@ namespace しすてむ解析くん.Tests {
         public void DevicesAreTheWorkingOnesSortedByCaption() {
             Wmi("[Win32_PnPEntity]", "Caption=Keyboard", "ConfigManagerErrorCode=0", "ClassGuid={k}", @"DeviceID=HID\1",
                 "[Win32_PnPEntity]", "Caption=Network", "ConfigManagerErrorCode=28", "ClassGuid={n}", @"DeviceID=PCI\2",
-                "[Win32_PnPEntity]", "Caption=Display", "ConfigManagerErrorCode=0", "ClassGuid={d}");
+                "[Win32_PnPEntity]", "Caption=Display", "ConfigManagerErrorCode=0");
             getPNPEntry pnp = new getPNPEntry();
             PNPEntry[] devices = pnp.getPNP_PNPEntry();
             Assert.Equal(new[] { "Display", "Keyboard" }, devices.Select(d => d.Caption));
             Assert.Equal(new[] { "OK", "OK" }, devices.Select(d => d.Err));
             Assert.Equal(new[] { "Unknown", @"HID\1" }, devices.Select(d => d.DeviceID));
-            Assert.Equal(new[] { "{k}", "{n}", "{d}" }, pnp.getPNP_LiS());
-            Assert.Equal(string.Join(Environment.NewLine, "{k}", "{n}", "{d}", ""), pnp.getPNP_STB().ToString());
+            Assert.Equal(new[] { "{k}", "{n}", "Unknown" }, pnp.getPNP_LiS());
+            Assert.Equal(string.Join(Environment.NewLine, "{k}", "{n}", "Unknown", ""), pnp.getPNP_STB().ToString());
         }
 
         [Fact]
