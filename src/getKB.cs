@@ -39,6 +39,7 @@ namespace しすてむ解析くん {
                     KBs[i].Caption = m["Caption"] == null ? "" : m["Caption"].ToString();
                     i++;
                 }
+                queryCollection.Dispose();
             } catch (Exception) {
                 KBs = null;
             }

@@ -36,7 +36,7 @@ namespace System.Management {
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable {
+    public class ManagementObjectCollection : IEnumerable, IDisposable {
         List<ManagementObject> objects;
 
         internal ManagementObjectCollection(List<ManagementObject> objects) {
@@ -49,6 +49,9 @@ namespace System.Management {
 
         public IEnumerator GetEnumerator() {
             return objects.GetEnumerator();
+        }
+
+        public void Dispose() {
         }
     }
 
