@@ -29,7 +29,7 @@ namespace しすてむ解析くん
                     strReturn = (MO[strTmp] == null ? "" : MO[strTmp].ToString());
                 }
             }
-            catch (Exception EXCP)
+            catch (Exception)
             {
                 strReturn = "";
             }
@@ -38,9 +38,7 @@ namespace しすてむ解析くん
 
         public string getCPUName()
         {
-            string strReturn = "";
-            strReturn = getCPUName_fromRegistry2();
-            return (strReturn);
+            return (getCPUName_fromRegistry2());
 
         }
 
@@ -70,7 +68,6 @@ namespace しすてむ解析くん
                 getCacheMemory gCM = new getCacheMemory();
                 strReturn = gCM.getCPUL2CacheSize();
             }
-            strReturn = (strReturn == "" ? "0" : strReturn);
 
             return (strReturn == "" ? "0" : strReturn);
         }

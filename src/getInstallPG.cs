@@ -73,11 +73,8 @@ namespace しすてむ解析くん {
         }
 
         private regKey[] getRegistry(string KEY_WIN) {
-            regKey[] regkey = null;
-            getRegistry gr = null;
-            gr = new getRegistry(KEY_WIN);
-            regkey = gr.getRegKey_regKey();
-            return regkey;
+            getRegistry gr = new getRegistry(KEY_WIN);
+            return gr.getRegKey_regKey();
         }
 
         /// <summary>

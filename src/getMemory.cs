@@ -25,7 +25,7 @@ namespace しすてむ解析くん {
         }
 
         public string getPhy_Memory_KB() {
-            return getValue("TotalVisibleMemorySize").ToString();
+            return getValue("TotalVisibleMemorySize");
         }
         public string getPhy_Memory_MB() {
             // Integer division truncates, e.g. 8388000 KB gives 8191 MB; Int32.Parse throws on ""
@@ -34,7 +34,7 @@ namespace しすてむ解析くん {
         }
 
         public string getAva_Memory_KB() {
-            return getValue("FreePhysicalMemory"); ;
+            return getValue("FreePhysicalMemory");
         }
         public string getAva_Memory_MB() {
             return (Int64.Parse(getAva_Memory_KB()) / 1024).ToString();

@@ -66,10 +66,10 @@ namespace しすてむ解析くん {
                     i = 0;
 
                     foreach (var name in regkey.GetValueNames()) {
-                        strName = name == null ? "" : name.ToString();
+                        strName = name == null ? "" : name;
                         strData = regkey.GetValue(name) == null ? "" : regkey.GetValue(name).ToString();
                         if (strName.Trim().Length != 0 || strData.Trim().Length != 0) {
-                            regdata[i].Name = name == null ? "" : name.ToString();
+                            regdata[i].Name = name == null ? "" : name;
                             regdata[i].Data = regkey.GetValue(name) == null ? "" : regkey.GetValue(name).ToString();
                             i++;
                         }
@@ -131,15 +131,11 @@ namespace しすてむ解析くん {
         }
 
         public regKey[] getRegKey_regKey() {
-            regKey[] regKeys = null;
-            regKeys = getRegistryList();
-            return regKeys;
+            return getRegistryList();
         }
 
         public string getRegKey_OnlyValue(string keyValue) {
-            string retStr = "";
-            retStr = getRegistryValue(keyValue);
-            return retStr;
+            return getRegistryValue(keyValue);
         }
 
     }

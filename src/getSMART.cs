@@ -125,19 +125,18 @@ namespace しすてむ解析くん
         private int CountSMARTData(byte[] rawData)
         {
             int SmartCount = 0;
-            int ptr = 0;
+            int ptr = getSatartSMARTpoint(rawData);
             int pre = 0;
-            ptr = getSatartSMARTpoint(rawData);
             while (ptr < rawData.Length)
             {
 
                 // An entry counts only when its id is higher than the last counted one, so
                 // counting follows the ascending id order; an id of 0 is never counted because pre
                 // starts at 0.
-                if (int.Parse(rawData[ptr].ToString()) > pre && rawData[ptr].ToString() != "")
+                if (rawData[ptr] > pre)
                 {
                     SmartCount++;
-                    pre = int.Parse(rawData[ptr].ToString());
+                    pre = rawData[ptr];
                 }
 
                 ptr += SMARTBYTE;

@@ -285,7 +285,7 @@ namespace しすてむ解析くん
             // The colon is stripped; DriveInfo also accepts a bare letter such as "C".
             strDrive = strDrive.Replace(":", "");
 
-            DriveInfo dInfo = new System.IO.DriveInfo(strDrive);
+            DriveInfo dInfo = new DriveInfo(strDrive);
             // A drive that is not ready, such as an empty optical drive, throws when its label is
             // read, so it keeps an empty label.
             if (dInfo.IsReady)

@@ -74,7 +74,7 @@ namespace しすてむ解析くん
 
             // The merged entries are sorted by name, so the source order above is not kept;
             // Array.Sort is not stable, so entries with equal names may come out in any order.
-            Array.Sort(getStartupRegKey, new Comparison<regKey>(CompareByName));
+            Array.Sort(getStartupRegKey, CompareByName);
 
             return getStartupRegKey;
         }
@@ -113,12 +113,8 @@ namespace しすてむ解析くん
         /// <returns>スタートアップが登録されている情報</returns>
         private regKey[] getRegistry(string KEY_WIN)
         {
-            regKey[] getRegkey = null;
-            getRegistry gr = null;
-
-            gr = new getRegistry(KEY_WIN);
-            getRegkey = gr.getRegKey_regKey();
-            return getRegkey;
+            getRegistry gr = new getRegistry(KEY_WIN);
+            return gr.getRegKey_regKey();
         }
         #endregion
         #region 【内部メソッド】スタートアップファイルからスタートアップファイルを取得
@@ -132,7 +128,7 @@ namespace しすてむ解析くん
             getFiles gf;
 
             // Only the current user's Startup folder is read, and only its .lnk files.
-            string strPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup).ToString();
+            string strPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
 
             gf = new getFiles(strPath,"*.lnk");
             getGroupFiles = gf.getFiles_regkey();

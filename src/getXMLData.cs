@@ -75,12 +75,10 @@ namespace しすてむ解析くん
 
         public string addElement(string strValue, string strElement)
         {
-            string intStr = "";
             if (strValue == null) strValue = "";
             // Only the value is escaped; the element name is inserted as given, so it must already
             // be a valid XML name.
-            intStr = "<" + strElement + ">" + escapeText(strValue) + "</" + strElement + ">";
-            return intStr;
+            return "<" + strElement + ">" + escapeText(strValue) + "</" + strElement + ">";
         }
 
         private static string escapeText(object objValue)
@@ -92,8 +90,7 @@ namespace しすてむ解析くん
 
         private string addElement_Array(Object objValue, string strElement)
         {
-            string intStr = "";
-            intStr = "<" + strElement + ">";
+            string intStr = "<" + strElement + ">";
             // A null list still writes an opening and closing tag with nothing between them.
             if (objValue == null)
             {

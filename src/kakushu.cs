@@ -54,8 +54,8 @@ namespace しすてむ解析くん
                         // Name is the path with the folder prefix and one separator removed, e.g.
                         // folder "C:\a" and file "C:\a\b.txt" gives "b.txt". This assumes the
                         // folder was passed without a trailing separator.
-                        tmpreturn[count].Name = tmpfile.ToString().Substring(tmpFolder.ToString().Length + 1, tmpfile.ToString().Length - tmpFolder.ToString().Length - 1);
-                        tmpreturn[count].Data = tmpfile.ToString();
+                        tmpreturn[count].Name = tmpfile.Substring(tmpFolder.Length + 1, tmpfile.Length - tmpFolder.Length - 1);
+                        tmpreturn[count].Data = tmpfile;
                         count++;
 
                     }
