@@ -10,9 +10,9 @@ namespace しすてむ解析くん
         private string strSearchString = "Select * From Win32_Processor";
         public getCPUSPEC()
         {
-            ManagementObjectSearcher MOS = new ManagementObjectSearcher(strSearchString);
-            queryCollection = MOS.Get();
-            MOS.Dispose();                      
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(strSearchString);
+            queryCollection = searcher.Get();
+            searcher.Dispose();                      
         }
 
         private string getValue(string strTmp)
@@ -115,30 +115,30 @@ namespace しすてむ解析くん
             if (strValue == null) return ("");
             // Takes the first ACPI subkey containing "Genuine", skipping the one exact name listed
             // below; the order depends on registry enumeration.
-            foreach (string str1 in strValue)
+            foreach (string strSubKey in strValue)
             {
                 //GenuineIntel_-_x86_Family_6_Model_15_-_Intel(R)_Xeon(R)_CPU___________X3220__@_2.40GHz
-                if (str1 == "GenuineIntel_-_x86_Family_6_Model_15_-_Intel(R)_Xeon(R)_CPU___________X3220__@_2.40GHz")
+                if (strSubKey == "GenuineIntel_-_x86_Family_6_Model_15_-_Intel(R)_Xeon(R)_CPU___________X3220__@_2.40GHz")
                 {
                     continue;
                 }
-                if (str1.Contains("Genuine"))
+                if (strSubKey.Contains("Genuine"))
                 {
-                    strRegistryFolder = strSearchFolder + str1 + "\\";
+                    strRegistryFolder = strSearchFolder + strSubKey + "\\";
                     break;
                 }
             }
             if (string.IsNullOrEmpty(strRegistryFolder)) return ("");
             string[] strValue2 = gS.getKeyList(strRegistryFolder);
             // Whichever of "_0" or "_1" is enumerated first is used.
-            foreach (string str1 in strValue2)
+            foreach (string strSubKey in strValue2)
             {
-                if (str1 == "_0")
+                if (strSubKey == "_0")
                 {
                     strSubFolder = strRegistryFolder + "_0";
                     break;
                 }
-                else if (str1 == "_1")
+                else if (strSubKey == "_1")
                 {
                     strSubFolder = strRegistryFolder + "_1";
                     break;

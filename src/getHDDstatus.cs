@@ -31,26 +31,26 @@ namespace しすてむ解析くん {
             // trailing slots stay default until the trim below.
             HDDdata[] HDDtable = new HDDdata[intDriveCount];
 
-            string str1, str2, str3, str4, str5, str6;
+            string strMediaType, strModel, strDeviceID, strInterfaceType, strPartitions, strSize;
             int intH = 0;
 
             foreach (ManagementObject m in queryCollection) {
-                str1 = m["MediaType"] != null ? m["MediaType"].ToString() : "";
+                strMediaType = m["MediaType"] != null ? m["MediaType"].ToString() : "";
 
                 // The match is case sensitive, so a MediaType holding "Disk" but not "disk" is
                 // skipped.
-                if (str1.Contains("disk")) {
-                    str3 = m["DeviceID"] != null ? m["DeviceID"].ToString() : "";
-                    str2 = m["Model"] != null ? m["Model"].ToString() : "";
-                    str4 = m["InterfaceType"] != null ? m["InterfaceType"].ToString() : "";
-                    str5 = m["Partitions"] != null ? m["Partitions"].ToString() : "";
-                    str6 = m["Size"] != null ? m["Size"].ToString() : "";
+                if (strMediaType.Contains("disk")) {
+                    strDeviceID = m["DeviceID"] != null ? m["DeviceID"].ToString() : "";
+                    strModel = m["Model"] != null ? m["Model"].ToString() : "";
+                    strInterfaceType = m["InterfaceType"] != null ? m["InterfaceType"].ToString() : "";
+                    strPartitions = m["Partitions"] != null ? m["Partitions"].ToString() : "";
+                    strSize = m["Size"] != null ? m["Size"].ToString() : "";
 
-                    HDDtable[intH].DeviceID = str3;
-                    HDDtable[intH].Model = str2;
-                    HDDtable[intH].Connect = str4;
-                    HDDtable[intH].Partition = str5;
-                    HDDtable[intH].Size = str6;
+                    HDDtable[intH].DeviceID = strDeviceID;
+                    HDDtable[intH].Model = strModel;
+                    HDDtable[intH].Connect = strInterfaceType;
+                    HDDtable[intH].Partition = strPartitions;
+                    HDDtable[intH].Size = strSize;
 
                     intH++;
                 }
@@ -60,7 +60,7 @@ namespace しすてむ解析くん {
             if (intH > 0) {
                 HDDdata[] HDDtable2 = new HDDdata[intH];
                 Array.Copy(HDDtable, HDDtable2, intH);
-                Array.Sort(HDDtable2, CompareByTime);
+                Array.Sort(HDDtable2, CompareByDeviceID);
                 return HDDtable2;
             } else {
                 return null;
@@ -71,7 +71,7 @@ namespace しすてむ解析くん {
         /// Orders by DeviceID with ordinal-free String.CompareTo, so "PHYSICALDRIVE10" sorts before
         /// "PHYSICALDRIVE2".
         /// </summary>
-        private int CompareByTime(HDDdata x, HDDdata y) {
+        private int CompareByDeviceID(HDDdata x, HDDdata y) {
             int comp = -1;
             if (x.DeviceID.CompareTo(y.DeviceID) == 0) {
                 comp = 0;

@@ -56,11 +56,11 @@ namespace しすてむ解析くん {
         /// </summary>
         private string getKBcaption(string strKB) {
             string strC = "";
-            int a = strKB.IndexOf("KB");
-            if (a == -1) {
+            int intPos = strKB.IndexOf("KB");
+            if (intPos == -1) {
                 strC = "";
             } else {
-                strC = strKB.Substring(0, a);
+                strC = strKB.Substring(0, intPos);
                 strC = strC.Trim();
                 if (strC.Length > 0 && strC.Substring(strC.Length - 1, 1) == "(") {
                     strC = strC.Substring(0, strC.Length - 1).Trim();
@@ -75,11 +75,11 @@ namespace しすてむ解析くん {
         /// </summary>
         private string getKBID(string strKB) {
             string strID = "";
-            int a = strKB.IndexOf("KB");
-            if (a == -1) {
+            int intPos = strKB.IndexOf("KB");
+            if (intPos == -1) {
                 strID = "";
             } else {
-                strID = strKB.Substring(a, strKB.Length - a);
+                strID = strKB.Substring(intPos, strKB.Length - intPos);
                 strID = strID.Trim();
                 if (strID.Substring(strID.Length - 1, 1) == ")") {
                     strID = strID.Substring(0, strID.Length - 1);

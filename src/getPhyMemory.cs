@@ -22,7 +22,7 @@ namespace しすてむ解析くん {
 
     public class getPhyMemory {
         ManagementObjectCollection queryCollection;
-        int intDriveCount;
+        int intMemoryCount;
         string strSearchString = "Select * From Win32_PhysicalMemory";
 
         public getPhyMemory() {
@@ -30,7 +30,7 @@ namespace しすてむ解析くん {
             queryCollection = searcher.Get();
             searcher.Dispose();
 
-            intDriveCount = queryCollection.Count;
+            intMemoryCount = queryCollection.Count;
         }
 
         // BankLabel
@@ -42,37 +42,37 @@ namespace しすてむ解析くん {
 
         public phyMemory[] getPhyMemory_PhyMemory() {
             // One slot per returned module; every object is written, so no trimming is needed.
-            phyMemory[] HDDtable = new phyMemory[intDriveCount];
+            phyMemory[] phyMemoryTable = new phyMemory[intMemoryCount];
 
-            string str1, str2, str3, str4, str5, str6;
-            int intH = 0;
+            string strBank, strCapacity, strSpeed, strPartNumber, strMemoryType, strManufacturer;
+            int i = 0;
 
             foreach (ManagementObject m in queryCollection) {
-                str1 = m["BankLabel"] != null ? m["BankLabel"].ToString() : "";
+                strBank = m["BankLabel"] != null ? m["BankLabel"].ToString() : "";
                 // Falls back to Tag when BankLabel is empty so each row still has an identifier.
-                if (str1 == "") str1 = m["Tag"] != null ? m["Tag"].ToString() : "";
+                if (strBank == "") strBank = m["Tag"] != null ? m["Tag"].ToString() : "";
 
                 // Capacity is kept as the raw byte count string; "Unknown" appears when WMI gives
                 // no value.
-                str2 = m["Capacity"] != null ? m["Capacity"].ToString() : "Unknown";
-                str3 = m["Speed"] != null ? m["Speed"].ToString() : "Unknown";
-                str4 = m["PartNumber"] != null ? m["PartNumber"].ToString() : "";
-                if (str4 == "") str4 = "Unknown";
-                str5 = m["MemoryType"] != null ? m["MemoryType"].ToString() : "";
-                str6 = m["Manufacturer"] != null ? m["Manufacturer"].ToString() : "";
-                if (str6 == "") str6 = "Unknown";
+                strCapacity = m["Capacity"] != null ? m["Capacity"].ToString() : "Unknown";
+                strSpeed = m["Speed"] != null ? m["Speed"].ToString() : "Unknown";
+                strPartNumber = m["PartNumber"] != null ? m["PartNumber"].ToString() : "";
+                if (strPartNumber == "") strPartNumber = "Unknown";
+                strMemoryType = m["MemoryType"] != null ? m["MemoryType"].ToString() : "";
+                strManufacturer = m["Manufacturer"] != null ? m["Manufacturer"].ToString() : "";
+                if (strManufacturer == "") strManufacturer = "Unknown";
 
-                HDDtable[intH].Bank = str1;
-                HDDtable[intH].Capacity = str2;
-                HDDtable[intH].Speed = str3;
-                HDDtable[intH].PartNumber = str4;
-                HDDtable[intH].MemoryType = getMemoryTypeName(str5);
-                HDDtable[intH].Manufacture = str6;
+                phyMemoryTable[i].Bank = strBank;
+                phyMemoryTable[i].Capacity = strCapacity;
+                phyMemoryTable[i].Speed = strSpeed;
+                phyMemoryTable[i].PartNumber = strPartNumber;
+                phyMemoryTable[i].MemoryType = getMemoryTypeName(strMemoryType);
+                phyMemoryTable[i].Manufacture = strManufacturer;
 
-                intH++;
+                i++;
             }
 
-            return HDDtable;
+            return phyMemoryTable;
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace しすてむ解析くん {
         execProgram[] execPG;
 
         ManagementObjectCollection queryCollection;
-        int intDriveCount;
+        int intProcessCount;
         string strSearchString = "Select * From Win32_Process";
 
         public getProcess() {
@@ -31,37 +31,37 @@ namespace しすてむ解析くん {
             queryCollection = searcher.Get();
             searcher.Dispose();
 
-            intDriveCount = queryCollection.Count;
-            execProgram[] Pgdata = new execProgram[intDriveCount];
+            intProcessCount = queryCollection.Count;
+            execProgram[] Pgdata = new execProgram[intProcessCount];
 
-            string str1, str2, str3, str4, str5, str6;
+            string strName, strProcessId, strKernelModeTime, strUserModeTime, strWorkingSet, strExecutablePath;
             // Queried once here and reused for every process to avoid a WMI query per process.
             getProcess_RawData rawData = new getProcess_RawData();
-            int intH = 0;
+            int i = 0;
 
             foreach (ManagementObject m in queryCollection) {
-                str1 = m["Name"] != null ? m["Name"].ToString() : "";
-                str2 = m["ProcessId"] != null ? m["ProcessId"].ToString() : "";
-                str3 = m["KernelModeTime"] != null ? m["KernelModeTime"].ToString() : "0";
-                if (str3 == "") str3 = "0";
-                str4 = m["UserModeTime"] != null ? m["UserModeTime"].ToString() : "0";
-                if (str4 == "") str4 = "0";
+                strName = m["Name"] != null ? m["Name"].ToString() : "";
+                strProcessId = m["ProcessId"] != null ? m["ProcessId"].ToString() : "";
+                strKernelModeTime = m["KernelModeTime"] != null ? m["KernelModeTime"].ToString() : "0";
+                if (strKernelModeTime == "") strKernelModeTime = "0";
+                strUserModeTime = m["UserModeTime"] != null ? m["UserModeTime"].ToString() : "0";
+                if (strUserModeTime == "") strUserModeTime = "0";
                 // Prefers the private working set and falls back to WorkingSetSize when no match
                 // is found.
-                str5 = rawData.getWorkingSetPrivate(str2);
-                if (str5 == "") str5 = m["WorkingSetSize"] != null ? m["WorkingSetSize"].ToString() : "";
-                if (str5 == "") str5 = "0";
-                str6 = m["ExecutablePath"] != null ? m["ExecutablePath"].ToString() : "";
+                strWorkingSet = rawData.getWorkingSetPrivate(strProcessId);
+                if (strWorkingSet == "") strWorkingSet = m["WorkingSetSize"] != null ? m["WorkingSetSize"].ToString() : "";
+                if (strWorkingSet == "") strWorkingSet = "0";
+                strExecutablePath = m["ExecutablePath"] != null ? m["ExecutablePath"].ToString() : "";
 
-                Pgdata[intH].Name = str1;
-                Pgdata[intH].ProcessId = str2;
+                Pgdata[i].Name = strName;
+                Pgdata[i].ProcessId = strProcessId;
                 // KernelModeTime and UserModeTime are in 100 ns units; the sum divided by 1024 is
                 // not seconds, e.g. 20480000 gives 20000.
-                Pgdata[intH].useTime = ((Int64.Parse(str3) + Int64.Parse(str4)) / 1024).ToString();
+                Pgdata[i].useTime = ((Int64.Parse(strKernelModeTime) + Int64.Parse(strUserModeTime)) / 1024).ToString();
                 // Bytes to KB, e.g. 4194304 gives 4096.
-                Pgdata[intH].WorkingSet = (Int64.Parse(str5) / 1024).ToString();
-                Pgdata[intH].ExecutablePath = str6;
-                intH++;
+                Pgdata[i].WorkingSet = (Int64.Parse(strWorkingSet) / 1024).ToString();
+                Pgdata[i].ExecutablePath = strExecutablePath;
+                i++;
             }
             execPG = Pgdata;
         }

@@ -90,12 +90,12 @@ namespace しすてむ解析くん
 
         private string addElement_Array(Object objValue, string strElement)
         {
-            string intStr = "<" + strElement + ">";
+            string xml = "<" + strElement + ">";
             // A null list still writes an opening and closing tag with nothing between them.
             if (objValue == null)
             {
-                intStr = intStr + "</" + strElement + ">";
-                return (intStr);
+                xml = xml + "</" + strElement + ">";
+                return (xml);
             }
             // strElement picks the cast for objValue; a name with no matching case writes only the
             // wrapper, and a mismatched array type throws InvalidCastException.
@@ -104,8 +104,8 @@ namespace しすてむ解析くん
                 case "EnvironmentValueList":
                     foreach (EnvValue envdata in (EnvValue[])objValue)
                     {
-                        intStr = intStr + "<Name>" + escapeText(envdata.EnvName) + "</Name>";
-                        intStr = intStr + "<Data>" + escapeText(envdata.Data) + "</Data>";
+                        xml = xml + "<Name>" + escapeText(envdata.EnvName) + "</Name>";
+                        xml = xml + "<Data>" + escapeText(envdata.Data) + "</Data>";
                         // DoEvents keeps the form repainting during long lists, and it also lets
                         // other UI events run before this method returns.
                         Application.DoEvents();
@@ -114,93 +114,93 @@ namespace しすてむ解析くん
                 case "phyMemoryList":
                     foreach (phyMemory phmem in (phyMemory[])objValue)
                     {
-                        intStr = intStr + "<Bank>" + escapeText(phmem.Bank) + "</Bank>";
-                        intStr = intStr + "<Capacity>" + escapeText(phmem.Capacity) + "</Capacity>";
-                        intStr = intStr + "<Speed>" + escapeText(phmem.Speed) + "</Speed>";
-                        intStr = intStr + "<PartNumber>" + escapeText(phmem.PartNumber) + "</PartNumber>";
-                        intStr = intStr + "<MemoryType>" + escapeText(phmem.MemoryType) + "</MemoryType>";
-                        intStr = intStr + "<Manufacture>" + escapeText(phmem.Manufacture) + "</Manufacture>";
+                        xml = xml + "<Bank>" + escapeText(phmem.Bank) + "</Bank>";
+                        xml = xml + "<Capacity>" + escapeText(phmem.Capacity) + "</Capacity>";
+                        xml = xml + "<Speed>" + escapeText(phmem.Speed) + "</Speed>";
+                        xml = xml + "<PartNumber>" + escapeText(phmem.PartNumber) + "</PartNumber>";
+                        xml = xml + "<MemoryType>" + escapeText(phmem.MemoryType) + "</MemoryType>";
+                        xml = xml + "<Manufacture>" + escapeText(phmem.Manufacture) + "</Manufacture>";
                         Application.DoEvents();
                     }
                     break;
                 case "MiniDumpList":
                     foreach (regKey reg in (regKey[])objValue)
                     {
-                        intStr = intStr + "<Name>" + escapeText(reg.Name) + "</Name>";
-                        intStr = intStr + "<Data>" + escapeText(reg.Data) + "</Data>";
+                        xml = xml + "<Name>" + escapeText(reg.Name) + "</Name>";
+                        xml = xml + "<Data>" + escapeText(reg.Data) + "</Data>";
                         Application.DoEvents();
                     }
                     break;
                 case "HDDList":
                     foreach (HDDdata hdddata in (HDDdata[])objValue)
                     {
-                        intStr = intStr + "<DeviceID>" + escapeText(hdddata.DeviceID) + "</DeviceID>";
-                        intStr = intStr + "<Model>" + escapeText(hdddata.Model) + "</Model>";
-                        intStr = intStr + "<Connect>" + escapeText(hdddata.Connect) + "</Connect>";
-                        intStr = intStr + "<Partition>" + escapeText(hdddata.Partition) + "</Partition>";
-                        intStr = intStr + "<Size>" + escapeText(hdddata.Size) + "</Size>";
+                        xml = xml + "<DeviceID>" + escapeText(hdddata.DeviceID) + "</DeviceID>";
+                        xml = xml + "<Model>" + escapeText(hdddata.Model) + "</Model>";
+                        xml = xml + "<Connect>" + escapeText(hdddata.Connect) + "</Connect>";
+                        xml = xml + "<Partition>" + escapeText(hdddata.Partition) + "</Partition>";
+                        xml = xml + "<Size>" + escapeText(hdddata.Size) + "</Size>";
                         Application.DoEvents();
                     }
                     break;
                 case "SMARTList":
                     foreach (SMARTData smart in (SMARTData[])objValue)
                     {
-                        intStr = intStr + "<Id>" + escapeText(smart.Id) + "</Id>";
-                        intStr = intStr + "<Name>" + escapeText(smart.Name) + "</Name>";
-                        intStr = intStr + "<Value>" + escapeText(smart.Value) + "</Value>";
-                        intStr = intStr + "<RawValue>" + escapeText(smart.RawValue) + "</RawValue>";
-                        intStr = intStr + "<StrageName>" + escapeText(smart.StrageName) + "</StrageName>";
+                        xml = xml + "<Id>" + escapeText(smart.Id) + "</Id>";
+                        xml = xml + "<Name>" + escapeText(smart.Name) + "</Name>";
+                        xml = xml + "<Value>" + escapeText(smart.Value) + "</Value>";
+                        xml = xml + "<RawValue>" + escapeText(smart.RawValue) + "</RawValue>";
+                        xml = xml + "<StrageName>" + escapeText(smart.StrageName) + "</StrageName>";
                         Application.DoEvents();
                     }
                     break;
                 case "DriveList":
                     foreach (driveData drivedata in (driveData[])objValue)
                     {
-                        intStr = intStr + "<Drive>" + escapeText(drivedata.Drive) + "</Drive>";
-                        intStr = intStr + "<Name>" + escapeText(drivedata.Name) + "</Name>";
-                        intStr = intStr + "<Type>" + escapeText(drivedata.Type) + "</Type>";
-                        intStr = intStr + "<Format>" + escapeText(drivedata.Format) + "</Format>";
-                        intStr = intStr + "<Total>" + escapeText(drivedata.Total) + "</Total>";
-                        intStr = intStr + "<Ava>" + escapeText(drivedata.Ava) + "</Ava>";
-                        intStr = intStr + "<Used>" + escapeText(drivedata.Used) + "</Used>";
+                        xml = xml + "<Drive>" + escapeText(drivedata.Drive) + "</Drive>";
+                        xml = xml + "<Name>" + escapeText(drivedata.Name) + "</Name>";
+                        xml = xml + "<Type>" + escapeText(drivedata.Type) + "</Type>";
+                        xml = xml + "<Format>" + escapeText(drivedata.Format) + "</Format>";
+                        xml = xml + "<Total>" + escapeText(drivedata.Total) + "</Total>";
+                        xml = xml + "<Ava>" + escapeText(drivedata.Ava) + "</Ava>";
+                        xml = xml + "<Used>" + escapeText(drivedata.Used) + "</Used>";
                     }
                     break;
                 case "DeviceList":
                     foreach (PNPEntry pnpdata in (PNPEntry[])objValue)
                     {
-                        intStr = intStr + "<Caption>" + escapeText(pnpdata.Caption) + "</Caption>";
-                        intStr = intStr + "<Err>" + escapeText(pnpdata.Err) + "</Err>";
-                        intStr = intStr + "<Guid>" + escapeText(pnpdata.ClassGuid) + "</Guid>";
-                        intStr = intStr + "<DeviceID>" + escapeText(pnpdata.DeviceID) + "</DeviceID>";
+                        xml = xml + "<Caption>" + escapeText(pnpdata.Caption) + "</Caption>";
+                        xml = xml + "<Err>" + escapeText(pnpdata.Err) + "</Err>";
+                        xml = xml + "<Guid>" + escapeText(pnpdata.ClassGuid) + "</Guid>";
+                        xml = xml + "<DeviceID>" + escapeText(pnpdata.DeviceID) + "</DeviceID>";
                         Application.DoEvents();
                     }
                     break;
                 case "InstPGList":
                     foreach (InstPG instdata in (InstPG[])objValue)
                     {
-                        intStr = intStr + "<PGName>" + escapeText(instdata.PGName) + "</PGName>";
-                        intStr = intStr + "<Location>" + escapeText(instdata.InstallLocation) + "</Location>";
-                        intStr = intStr + "<Source>" + escapeText(instdata.InstallSource) + "</Source>";
-                        intStr = intStr + "<Date>" + escapeText(instdata.InstallDate) + "</Date>";
+                        xml = xml + "<PGName>" + escapeText(instdata.PGName) + "</PGName>";
+                        xml = xml + "<Location>" + escapeText(instdata.InstallLocation) + "</Location>";
+                        xml = xml + "<Source>" + escapeText(instdata.InstallSource) + "</Source>";
+                        xml = xml + "<Date>" + escapeText(instdata.InstallDate) + "</Date>";
                         Application.DoEvents();
                     }
                     break;
                 case "startupPGList":
                     foreach (regKey reg in (regKey[])objValue)
                     {
-                        intStr = intStr + "<Name>" + escapeText(reg.Name) + "</Name>";
-                        intStr = intStr + "<Data>" + escapeText(reg.Data) + "</Data>";
+                        xml = xml + "<Name>" + escapeText(reg.Name) + "</Name>";
+                        xml = xml + "<Data>" + escapeText(reg.Data) + "</Data>";
                         Application.DoEvents();
                     }
                     break;
                 case "execPGList":
                     foreach (execProgram expdata in (execProgram[])objValue)
                     {
-                        intStr = intStr + "<Name>" + escapeText(expdata.Name) + "</Name>";
-                        intStr = intStr + "<ProcessId>" + escapeText(expdata.ProcessId) + "</ProcessId>";
-                        intStr = intStr + "<useTime>" + escapeText(expdata.useTime) + "</useTime>";
-                        intStr = intStr + "<WorkingSet>" + escapeText(expdata.WorkingSet) + "</WorkingSet>";
-                        intStr = intStr + "<ExePath>" + escapeText(expdata.ExecutablePath) + "</ExePath>";
+                        xml = xml + "<Name>" + escapeText(expdata.Name) + "</Name>";
+                        xml = xml + "<ProcessId>" + escapeText(expdata.ProcessId) + "</ProcessId>";
+                        xml = xml + "<useTime>" + escapeText(expdata.useTime) + "</useTime>";
+                        xml = xml + "<WorkingSet>" + escapeText(expdata.WorkingSet) + "</WorkingSet>";
+                        xml = xml + "<ExePath>" + escapeText(expdata.ExecutablePath) + "</ExePath>";
                         Application.DoEvents();
                     }
                     break;
@@ -210,13 +210,13 @@ namespace しすてむ解析くん
                     Int32 Num = 0;
                     foreach (eveLog evedata in (eveLog[])objValue)
                     {
-                        intStr = intStr + "<Time>" + escapeText(evedata.Time) + "</Time>";
-                        intStr = intStr + "<EType>" + escapeText(evedata.EntryType) + "</EType>";
-                        intStr = intStr + "<Cat>" + escapeText(evedata.Category) + "</Cat>";
-                        intStr = intStr + "<InId>" + escapeText(evedata.InstanceId) + "</InId>";
-                        intStr = intStr + "<Src>" + escapeText(evedata.Source) + "</Src>";
+                        xml = xml + "<Time>" + escapeText(evedata.Time) + "</Time>";
+                        xml = xml + "<EType>" + escapeText(evedata.EntryType) + "</EType>";
+                        xml = xml + "<Cat>" + escapeText(evedata.Category) + "</Cat>";
+                        xml = xml + "<InId>" + escapeText(evedata.InstanceId) + "</InId>";
+                        xml = xml + "<Src>" + escapeText(evedata.Source) + "</Src>";
                         // Messages longer than 256 characters are cut to their first 256.
-                        intStr = intStr + "<Mes>" + escapeText(evedata.Message.Length > 256 ? evedata.Message.Substring(0, 256) : evedata.Message) + "</Mes>";
+                        xml = xml + "<Mes>" + escapeText(evedata.Message.Length > 256 ? evedata.Message.Substring(0, 256) : evedata.Message) + "</Mes>";
                         Application.DoEvents();
                         // The check runs after an entry is appended and uses the value before the
                         // increment, so at most 5002 entries are written per log.
@@ -228,8 +228,8 @@ namespace しすてむ解析くん
                     break;
                     
             }
-            intStr = intStr + "</" + strElement + ">";
-            return intStr;
+            xml = xml + "</" + strElement + ">";
+            return xml;
         }
     }
 }
