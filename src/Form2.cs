@@ -66,7 +66,7 @@ namespace しすてむ解析くん
         {
             setSubInitial(this.dataGridView1);
             // getKB gives null when WMI fails; an empty list still makes the two columns.
-            this.dataGridView1.DataSource = GKB.geKB_KBList() ?? new KBList[0];
+            this.dataGridView1.DataSource = GKB.getKB_KBList() ?? new KBList[0];
             this.dataGridView1.Columns[0].HeaderText = "KB番号";
             this.dataGridView1.Columns[1].HeaderText = "説明";
             this.dataGridView1.EnableHeadersVisualStyles = false;

@@ -46,7 +46,7 @@ namespace しすてむ解析くん {
             return KBs;
         }
 
-        public KBList[] geKB_KBList() {
+        public KBList[] getKB_KBList() {
             return KBs;
         }
 

@@ -57,7 +57,7 @@ namespace しすてむ解析くん
                         SmartCount = loop + CountSMARTData(rawData);
 
                         // 数値入力開始位置の取得
-                        ptr = getSatartSMARTpoint(rawData);
+                        ptr = getStartSMARTpoint(rawData);
                         for (; loop <= SmartCount - 1; loop++)
                         {
                             SMARTdata[loop].Id = rawData[ptr].ToString();
@@ -125,7 +125,7 @@ namespace しすてむ解析くん
         private int CountSMARTData(byte[] rawData)
         {
             int SmartCount = 0;
-            int ptr = getSatartSMARTpoint(rawData);
+            int ptr = getStartSMARTpoint(rawData);
             int pre = 0;
             while (ptr < rawData.Length)
             {
@@ -151,7 +151,7 @@ namespace しすてむ解析くん
         /// </summary>
         /// <param name="rawData"></param>
         /// <returns></returns>
-        private int getSatartSMARTpoint(byte[] rawData)
+        private int getStartSMARTpoint(byte[] rawData)
         {
             int ptr = 0;
             for (ptr = 0; ptr < rawData.Length; ptr++)

@@ -139,24 +139,24 @@ namespace しすてむ解析くん
         /// <summary>
         /// 配列をマージする
         /// </summary>
-        /// <param name="arrSouce">追加する配列</param>
-        /// <param name="arrDistination">もとの配列</param>
+        /// <param name="arrSource">追加する配列</param>
+        /// <param name="arrDestination">もとの配列</param>
         /// <param name="intStartPtr">追加する開始位置</param>
         /// <param name="intCopyNum">加える配列数</param>
         /// <returns>追加した配列</returns>
-        private regKey[] ArrayCopy(regKey[] arrSouce, regKey[] arrDistination, int intStartPtr, int intCopyNum)
+        private regKey[] ArrayCopy(regKey[] arrSource, regKey[] arrDestination, int intStartPtr, int intCopyNum)
         {
             // Each call returns a new copy of the destination, and the caller replaces its
             // reference with it.
-            regKey[] arrStr = new regKey[arrDistination.Length];
-            Array.Copy(arrDistination, arrStr, arrDistination.Length);
-            if (arrSouce != null)
+            regKey[] arrStr = new regKey[arrDestination.Length];
+            Array.Copy(arrDestination, arrStr, arrDestination.Length);
+            if (arrSource != null)
             {
                 // A source whose first entry has no name at all is skipped as a whole; the
                 // default value's empty name is copied like any other.
-                if (arrSouce[0].Name != null)
+                if (arrSource[0].Name != null)
                 {
-                    Array.Copy(arrSouce, 0, arrStr, intStartPtr, intCopyNum);
+                    Array.Copy(arrSource, 0, arrStr, intStartPtr, intCopyNum);
                 }
             }
             return arrStr;

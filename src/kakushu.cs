@@ -16,11 +16,11 @@ namespace しすてむ解析くん
         /// </summary>
         public getFiles(string FolderName)
         {
-            retFiles = getFiles_fromFoler(FolderName, "*.*");
+            retFiles = getFiles_fromFolder(FolderName, "*.*");
         }
         public getFiles(string FolderName,string searchPattern)
         {
-            retFiles = getFiles_fromFoler(FolderName, searchPattern);
+            retFiles = getFiles_fromFolder(FolderName, searchPattern);
         }
 
         public regKey[] getFiles_regkey()
@@ -29,7 +29,7 @@ namespace しすてむ解析くん
         }
         
 
-        regKey[] getFiles_fromFoler(string tmpFolder,string searchPattern)
+        regKey[] getFiles_fromFolder(string tmpFolder,string searchPattern)
         {
             regKey[] tmpreturn = null;
 
